@@ -1,5 +1,6 @@
 #!/bin/bash
 # Starts this project's own MariaDB on 127.0.0.1:3307 (data in .db/) and loads the schema fresh;
+# "bash db.sh start" keeps the database's rows and loads the schema only where it is missing;
 # "bash db.sh stop" stops it.
 set -e
 cd "$(dirname "$0")"
@@ -39,5 +40,7 @@ mariadb --socket="$SOCK" -uroot <<'SQL'
 CREATE USER IF NOT EXISTS 'root'@'%' IDENTIFIED BY '<password>';
 GRANT ALL PRIVILEGES ON *.* TO 'root'@'%' WITH GRANT OPTION;
 SQL
-mariadb --socket="$SOCK" -uroot <001_FenbenixMeuDeliveryDataAccess/sql/schema.sql
-echo "MariaDB up on 127.0.0.1:3307, schema loaded"
+if [ "$1" != start ] || ! mariadb --socket="$SOCK" -uroot -e 'USE superdelivery_local' 2>/dev/null; then
+    mariadb --socket="$SOCK" -uroot <001_FenbenixMeuDeliveryDataAccess/sql/schema.sql
+fi
+echo "MariaDB up on 127.0.0.1:3307"
