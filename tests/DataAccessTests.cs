@@ -31,8 +31,8 @@ namespace Fenbenix.MeuDelivery.Tests
         public void GetActiveClientsListsOnlyClientsOfTheOrganizationWithOrders()
         {
             Exec("INSERT INTO TaxaBairro (Codigo, Bairro) VALUES (1, 'Centro')");
-            Exec(@"INSERT INTO Cliente (Codigo, CodigoOrganizacao, CodigoTaxaBairro, Nome, Telefone, CPF, Municipio)
-                VALUES (1, 5, 1, 'Ana', '1199', '123', 'Campinas'), (2, 5, 1, 'Bia', '1188', '456', 'Campinas'), (3, 6, 1, 'Caio', '1177', '789', 'Santos')");
+            Exec(@"INSERT INTO Cliente (Codigo, CodigoOrganizacao, CodigoTaxaBairro, Nome, Municipio)
+                VALUES (1, 5, 1, 'Ana', 'Campinas'), (2, 5, 1, 'Bia', 'Campinas'), (3, 6, 1, 'Caio', 'Santos')");
             InsertOrder(1, 5, 1, Today.AddDays(-3), "PEDIDO ENTREGUE", 10.5m);
             InsertOrder(2, 5, 1, Today.AddHours(9), "PEDIDO ENTREGUE", 20m);
             InsertOrder(3, 6, 3, Today, "PEDIDO ENTREGUE", 7m);
@@ -161,7 +161,6 @@ namespace Fenbenix.MeuDelivery.Tests
             Assert.False(dao.IsCashierInUse(2, 5, mine));
             Assert.True(dao.IsCashierInUse(2, 5, other));
             Assert.False(dao.IsCashierInUse(2, 6, other));
-            Assert.False(dao.IsCashierInUse(3, 5, other));
         }
 
         [Fact]

@@ -26,6 +26,11 @@ namespace Fenbenix.MeuDelivery.Tests
             };
             var cancelled = new List<XmlCouponFile> { new XmlCouponFile { Filename = "c.xml", Content = "<CFe>c</CFe>" } };
             var manager = new XMLFileManager();
+            var temporaryFolders = Path.Combine(BaseFolder, "xmlNotas", "41");
+            if (Directory.Exists(temporaryFolders))
+            {
+                Directory.Delete(temporaryFolders, true);
+            }
 
             var both = manager.SaveToFolder(NewFolder(), coupons, cancelled, 41);
             Assert.Equal(new[] { "Autorizadas/", "Autorizadas/a.xml", "Autorizadas/b.xml", "Canceladas/", "Canceladas/c.xml" }, ZipFiles(both).Keys.OrderBy(k => k));
@@ -36,7 +41,7 @@ namespace Fenbenix.MeuDelivery.Tests
             Assert.Matches(@"notas-MeuDelivery-\d{14}\.zip$", onlyAuthorized);
             Assert.Equal(new[] { "Autorizadas/", "Autorizadas/a.xml", "Autorizadas/b.xml" }, ZipFiles(onlyAuthorized).Keys.OrderBy(k => k));
 
-            Assert.Empty(Directory.GetDirectories(Path.Combine(BaseFolder, "xmlNotas", "41")));
+            Assert.Empty(Directory.GetDirectories(temporaryFolders));
         }
 
         [Fact]
@@ -58,10 +63,16 @@ namespace Fenbenix.MeuDelivery.Tests
         [Fact]
         public void CreateNewBackupFilePathIsATimestampedZipInAnExistingOrganizationFolder()
         {
+            var folder = Path.Combine(BaseFolder, "backup", "7");
+            if (Directory.Exists(folder))
+            {
+                Directory.Delete(folder, true);
+            }
+
             var path = new BackupFileManager().CreateNewBackupFilePath(7);
 
-            Assert.Equal(Path.Combine(BaseFolder, "backup", "7"), Path.GetDirectoryName(path));
-            Assert.True(Directory.Exists(Path.GetDirectoryName(path)));
+            Assert.Equal(folder, Path.GetDirectoryName(path));
+            Assert.True(Directory.Exists(folder));
             Assert.Matches(@"^\d{8}_\d{6}\.zip$", Path.GetFileName(path));
         }
 
