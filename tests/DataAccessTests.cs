@@ -30,9 +30,13 @@ namespace Fenbenix.MeuDelivery.Tests
         [Fact]
         public void GetActiveClientsListsOnlyClientsOfTheOrganizationWithOrders()
         {
-            Exec("INSERT INTO TaxaBairro (Codigo, Bairro) VALUES (1, 'Centro')");
-            Exec(@"INSERT INTO Cliente (Codigo, CodigoOrganizacao, CodigoTaxaBairro, Nome, Municipio)
-                VALUES (1, 5, 1, 'Ana', 'Campinas'), (2, 5, 1, 'Bia', 'Campinas'), (3, 6, 1, 'Caio', 'Santos')");
+            Exec("INSERT INTO TaxaBairro (Codigo, Bairro) VALUES (@Codigo, @Bairro)", new { Codigo = 1, Bairro = "Centro" });
+            Exec("INSERT INTO Cliente (Codigo, CodigoOrganizacao, CodigoTaxaBairro, Nome, Municipio) VALUES (@Codigo, @Org, @Bairro, @Nome, @Municipio)", new[]
+            {
+                new { Codigo = 1, Org = 5, Bairro = 1, Nome = "Ana", Municipio = "Campinas" },
+                new { Codigo = 2, Org = 5, Bairro = 1, Nome = "Bia", Municipio = "Campinas" },
+                new { Codigo = 3, Org = 6, Bairro = 1, Nome = "Caio", Municipio = "Santos" }
+            });
             InsertOrder(1, 5, 1, Today.AddDays(-3), "PEDIDO ENTREGUE", 10.5m);
             InsertOrder(2, 5, 1, Today.AddHours(9), "PEDIDO ENTREGUE", 20m);
             InsertOrder(3, 6, 3, Today, "PEDIDO ENTREGUE", 7m);
@@ -52,8 +56,9 @@ namespace Fenbenix.MeuDelivery.Tests
         public void GetOrganizationFindsItByEmail()
         {
             Exec(@"INSERT INTO Organizacao (Codigo, Email, Nome, Logo, Telefone, Telefone2, CEP, Logradouro, Numero, Municipio, UF, Plano, CriadaEm)
-                VALUES (5, 'loja@example.com', 'Loja', 'logo.png', '1199', '1188', '13000-000', 'Rua A', '10', 'Campinas', 'SP', 'Pro', @CriadaEm)",
-                new { CriadaEm = new DateTime(2020, 1, 2, 3, 4, 5) });
+                VALUES (@Codigo, @Email, @Nome, @Logo, @Telefone, @Telefone2, @CEP, @Logradouro, @Numero, @Municipio, @UF, @Plano, @CriadaEm)",
+                new { Codigo = 5, Email = "loja@example.com", Nome = "Loja", Logo = "logo.png", Telefone = "1199", Telefone2 = "1188", CEP = "13000-000",
+                    Logradouro = "Rua A", Numero = "10", Municipio = "Campinas", UF = "SP", Plano = "Pro", CriadaEm = new DateTime(2020, 1, 2, 3, 4, 5) });
             var dao = new OrganizationDAO();
 
             var org = dao.GetOrganization("loja@example.com");
@@ -98,7 +103,7 @@ namespace Fenbenix.MeuDelivery.Tests
         [Fact]
         public void GetOrganizationGuidGivesTheStoredAppKey()
         {
-            Exec("INSERT INTO ChaveOrganizacao (CodigoOrganizacao, ChaveApp) VALUES (5, 'chave-5')");
+            Exec("INSERT INTO ChaveOrganizacao (CodigoOrganizacao, ChaveApp) VALUES (@Org, @Chave)", new { Org = 5, Chave = "chave-5" });
             var dao = new OrganizationDAO();
 
             Assert.Equal("chave-5", dao.GetOrganizationGuid(5));
@@ -108,10 +113,16 @@ namespace Fenbenix.MeuDelivery.Tests
         [Fact]
         public void GetFinancialSummaryGivesEntriesFromAMonthAgoToYesterday()
         {
-            Exec("INSERT INTO TipoLancamento (Codigo, Nome, Tipo) VALUES (1, 'Vendas', 1), (2, 'Aluguel', 0)");
-            Exec(@"INSERT INTO Lancamento (CodigoOrganizacao, CodigoTipoLancamento, Data, Valor) VALUES
-                (5, 1, @Yesterday, 100), (5, 2, @TenDaysAgo, 50), (5, 1, @Today, 70), (5, 1, @TwoMonthsAgo, 30), (6, 1, @Yesterday, 9)",
-                new { Yesterday = Today.AddDays(-1), TenDaysAgo = Today.AddDays(-10), Today, TwoMonthsAgo = Today.AddMonths(-2) });
+            Exec("INSERT INTO TipoLancamento (Codigo, Nome, Tipo) VALUES (@Codigo, @Nome, @Tipo)",
+                new[] { new { Codigo = 1, Nome = "Vendas", Tipo = 1 }, new { Codigo = 2, Nome = "Aluguel", Tipo = 0 } });
+            Exec("INSERT INTO Lancamento (CodigoOrganizacao, CodigoTipoLancamento, Data, Valor) VALUES (@Org, @Tipo, @Data, @Valor)", new[]
+            {
+                new { Org = 5, Tipo = 1, Data = Today.AddDays(-1), Valor = 100 },
+                new { Org = 5, Tipo = 2, Data = Today.AddDays(-10), Valor = 50 },
+                new { Org = 5, Tipo = 1, Data = Today, Valor = 70 },
+                new { Org = 5, Tipo = 1, Data = Today.AddMonths(-2), Valor = 30 },
+                new { Org = 6, Tipo = 1, Data = Today.AddDays(-1), Valor = 9 }
+            });
 
             var entries = new OrganizationDAO().GetFinancialSummary(5).OrderBy(l => l.Data).ToList();
 
@@ -123,8 +134,12 @@ namespace Fenbenix.MeuDelivery.Tests
         [Fact]
         public void ListarAliquotasGivesTheRatesOfTheNcmsAskedFor()
         {
-            Exec(@"INSERT INTO NotaFiscalIBPT (Codigo, NacionalFederal, ImportadoFederal, Estadual)
-                VALUES ('19059090', 4.2, 6.1, 18), ('22021000', 5.5, 7.3, 20), ('21069090', 1, 2, 3)");
+            Exec("INSERT INTO NotaFiscalIBPT (Codigo, NacionalFederal, ImportadoFederal, Estadual) VALUES (@Codigo, @Nacional, @Importado, @Estadual)", new[]
+            {
+                new { Codigo = "19059090", Nacional = 4.2m, Importado = 6.1m, Estadual = 18m },
+                new { Codigo = "22021000", Nacional = 5.5m, Importado = 7.3m, Estadual = 20m },
+                new { Codigo = "21069090", Nacional = 1m, Importado = 2m, Estadual = 3m }
+            });
 
             var rates = new NotaFiscalIbptDAO(new Connector()).ListarAliquotas(new[] { "19059090", "22021000", "00000000" }).OrderBy(a => a.Codigo).ToList();
 
