@@ -7,7 +7,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Fenbenix.MeuDelivery.Tests
@@ -32,10 +31,10 @@ namespace Fenbenix.MeuDelivery.Tests
                 Directory.Delete(temporaryFolders, true);
             }
 
-            var both = manager.SaveToFolder(NewFolder(), coupons, cancelled, 41);
-            Assert.Equal(new[] { "Autorizadas/", "Autorizadas/a.xml", "Autorizadas/b.xml", "Canceladas/", "Canceladas/c.xml" }, ZipFiles(both).Keys.OrderBy(k => k));
-            Assert.Equal("<CFe>b</CFe>", ZipFiles(both)["Autorizadas/b.xml"]);
-            Assert.Equal("<CFe>c</CFe>", ZipFiles(both)["Canceladas/c.xml"]);
+            var both = ZipFiles(manager.SaveToFolder(NewFolder(), coupons, cancelled, 41));
+            Assert.Equal(new[] { "Autorizadas/", "Autorizadas/a.xml", "Autorizadas/b.xml", "Canceladas/", "Canceladas/c.xml" }, both.Keys.OrderBy(k => k));
+            Assert.Equal("<CFe>b</CFe>", both["Autorizadas/b.xml"]);
+            Assert.Equal("<CFe>c</CFe>", both["Canceladas/c.xml"]);
 
             var onlyAuthorized = manager.SaveToFolder(NewFolder(), coupons, new List<XmlCouponFile>(), 41);
             Assert.Matches(@"notas-MeuDelivery-\d{14}\.zip$", onlyAuthorized);
