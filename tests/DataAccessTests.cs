@@ -114,21 +114,21 @@ namespace Fenbenix.MeuDelivery.Tests
         public void GetFinancialSummaryGivesEntriesFromAMonthAgoToYesterday()
         {
             Exec("INSERT INTO TipoLancamento (Codigo, Nome, Tipo) VALUES (@Codigo, @Nome, @Tipo)",
-                new[] { new { Codigo = 1, Nome = "Vendas", Tipo = 1 }, new { Codigo = 2, Nome = "Aluguel", Tipo = 0 } });
+                new[] { new { Codigo = 11, Nome = "Vendas", Tipo = 1 }, new { Codigo = 12, Nome = "Aluguel", Tipo = 0 } });
             Exec("INSERT INTO Lancamento (CodigoOrganizacao, CodigoTipoLancamento, Data, Valor) VALUES (@Org, @Tipo, @Data, @Valor)", new[]
             {
-                new { Org = 5, Tipo = 1, Data = Today.AddDays(-1), Valor = 100 },
-                new { Org = 5, Tipo = 2, Data = Today.AddDays(-10), Valor = 50 },
-                new { Org = 5, Tipo = 1, Data = Today, Valor = 70 },
-                new { Org = 5, Tipo = 1, Data = Today.AddMonths(-2), Valor = 30 },
-                new { Org = 6, Tipo = 1, Data = Today.AddDays(-1), Valor = 9 }
+                new { Org = 5, Tipo = 11, Data = Today.AddDays(-1), Valor = 100 },
+                new { Org = 5, Tipo = 12, Data = Today.AddDays(-10), Valor = 50 },
+                new { Org = 5, Tipo = 11, Data = Today, Valor = 70 },
+                new { Org = 5, Tipo = 11, Data = Today.AddMonths(-2), Valor = 30 },
+                new { Org = 6, Tipo = 11, Data = Today.AddDays(-1), Valor = 9 }
             });
 
             var entries = new OrganizationDAO().GetFinancialSummary(5).OrderBy(l => l.Data).ToList();
 
             Assert.Equal(2, entries.Count);
-            Assert.Equal(("Aluguel", 50m, TipoLancamentoEnum.Despesa, Today.AddDays(-10)), (entries[0].Nome, entries[0].Valor, entries[0].Tipo, entries[0].Data));
-            Assert.Equal(("Vendas", 100m, TipoLancamentoEnum.Receita, Today.AddDays(-1)), (entries[1].Nome, entries[1].Valor, entries[1].Tipo, entries[1].Data));
+            Assert.Equal((2, "Aluguel", 50m, TipoLancamentoEnum.Despesa, Today.AddDays(-10)), (entries[0].Codigo, entries[0].Nome, entries[0].Valor, entries[0].Tipo, entries[0].Data));
+            Assert.Equal((1, "Vendas", 100m, TipoLancamentoEnum.Receita, Today.AddDays(-1)), (entries[1].Codigo, entries[1].Nome, entries[1].Valor, entries[1].Tipo, entries[1].Data));
         }
 
         [Fact]

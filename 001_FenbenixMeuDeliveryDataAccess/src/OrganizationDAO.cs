@@ -121,13 +121,15 @@ namespace Fenbenix.MeuDelivery.DataAccess
 
             using (MySqlConnection conn = new MySqlConnection(_connector.GetConnection()))
             {
-                return conn.Query<Lancamento>(@"
+                // Both tables have Codigo: split at the type's columns so each entry keeps its own.
+                return conn.Query<Lancamento, Lancamento, Lancamento>(@"
                 SELECT l.*, tl.*
                 FROM lancamento l
                 INNER JOIN tipolancamento tl
                     ON l.CodigoTipoLancamento = tl.Codigo
                 WHERE l.CodigoOrganizacao = @CodigoOrganizacao AND
-                     l.Data BETWEEN @UltimoMes and @UltimoDia;", query);
+                     l.Data BETWEEN @UltimoMes and @UltimoDia;",
+                    (l, tl) => { l.Nome = tl.Nome; l.Tipo = tl.Tipo; return l; }, query, splitOn: "Codigo");
             }
         }
     }
