@@ -32,9 +32,7 @@ namespace Fenbenix.MeuDelivery.DataAccess.DAO
             using (MySqlConnection conn = _connector.GetLocalConnection())
             {
                 string boundCode = GetBoundCode(orgId, conn);
-                // A stored blank or whitespace code counts as absent, so a second row would be
-                // inserted instead of replacing it.
-                if (!string.IsNullOrWhiteSpace(boundCode))
+                if (boundCode != null)
                 {
                     string updateSql = @"
                         UPDATE SatCodigoVinculacao
