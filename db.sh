@@ -41,6 +41,6 @@ CREATE USER IF NOT EXISTS 'root'@'%' IDENTIFIED BY '<password>';
 GRANT ALL PRIVILEGES ON *.* TO 'root'@'%' WITH GRANT OPTION;
 SQL
 if [ "$1" != start ] || ! mariadb --socket="$SOCK" -uroot -e 'USE superdelivery_local' 2>/dev/null; then
-    mariadb --socket="$SOCK" -uroot <001_FenbenixMeuDeliveryDataAccess/sql/schema.sql
+    mariadb --socket="$SOCK" -uroot <Fenbenix.MeuDelivery.DataAccess/sql/schema.sql
 fi
 echo "MariaDB up on 127.0.0.1:3307"
