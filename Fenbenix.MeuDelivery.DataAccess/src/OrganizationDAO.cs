@@ -73,10 +73,10 @@ namespace Fenbenix.MeuDelivery.DataAccess
         {
             using (MySqlConnection conn = new MySqlConnection(_connector.GetConnection()))
             {
-                var query2 = new { CodigoOrganizacao = organizationId };
+                var parameters = new { CodigoOrganizacao = organizationId };
                 // Dapper buffers by default, so the loop below and the caller can enumerate after
                 // the connection closes.
-                var sales = conn.Query<SaleSummary>(query, query2);
+                var sales = conn.Query<SaleSummary>(query, parameters);
 
                 foreach (var sale in sales)
                 {
