@@ -14,16 +14,16 @@ namespace Fenbenix.MeuDelivery.FileManager
         public string GetXmlTempFolder(int organizationId)
         {
             var organizationXmlsFolder = GetXmlFolder(organizationId);
-            string folderName = System.DateTime.Now.ToString(XML_FILE_FORMAT);
+            string folderName = DateTime.Now.ToString(XML_FILE_FORMAT);
             var folder = Path.Combine(organizationXmlsFolder, folderName);
-            System.IO.Directory.CreateDirectory(folder);
+            Directory.CreateDirectory(folder);
             return folder;
         }
 
         private string GetXmlFolder(int organizationId)
         {
             string organizationXmlsFolder = Path.Combine(_baseFolder, "xmlNotas", organizationId.ToString());
-            System.IO.Directory.CreateDirectory(organizationXmlsFolder);
+            Directory.CreateDirectory(organizationXmlsFolder);
             return organizationXmlsFolder;
         }
 
@@ -40,7 +40,7 @@ namespace Fenbenix.MeuDelivery.FileManager
             string cancelledFolder = Path.Combine(temporaryXmlArchivingFolder, "Canceladas");
             SaveXmlToFolder(cancelledFolder, cancelledCoupons);
 
-            string date = System.DateTime.Now.ToString("ddMMyyyyHHmmss");
+            string date = DateTime.Now.ToString("ddMMyyyyHHmmss");
             string filePath = Path.Combine(selectedFolder, $"notas-MeuDelivery-{date}.zip");
             using (ZipFile zip = new ZipFile())
             {
@@ -62,7 +62,7 @@ namespace Fenbenix.MeuDelivery.FileManager
             }
             // Runs only after Save succeeds; if zipping throws, the temporary folder is left on
             // disk.
-            System.IO.Directory.Delete(temporaryXmlArchivingFolder, true);
+            Directory.Delete(temporaryXmlArchivingFolder, true);
 
             return filePath;
         }
@@ -71,13 +71,13 @@ namespace Fenbenix.MeuDelivery.FileManager
         {
             if (couponFiles.Any())
             {
-                System.IO.Directory.CreateDirectory(targetFolder);
+                Directory.CreateDirectory(targetFolder);
 
-                foreach (var authCoupon in couponFiles)
+                foreach (var couponFile in couponFiles)
                 {
                     // Coupons with the same Filename overwrite each other, so only the last one is
                     // kept.
-                    File.WriteAllText(Path.Combine(targetFolder, authCoupon.Filename), authCoupon.Content);
+                    File.WriteAllText(Path.Combine(targetFolder, couponFile.Filename), couponFile.Content);
                 }
             }
         }
